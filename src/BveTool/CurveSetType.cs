@@ -38,4 +38,35 @@ namespace BveTool
             return (CurveSetType)this.MemberwiseClone();
         }
     }
+
+    // State、Passenger、Typeの値の和がCurveSetType.Indexになるため、
+    // 12通りの和が0から11まで重ならないように値を離しておく。
+
+    /// <summary>
+    /// 力行かブレーキか
+    /// </summary>
+    public enum State
+    {
+        Power = 0,
+        Brake = 6
+    }
+
+    /// <summary>
+    /// 空車か満車か
+    /// </summary>
+    public enum Passenger
+    {
+        Empty = 0,
+        Loaded = 3
+    }
+
+    /// <summary>
+    /// 曲線群の軸の組み合わせ
+    /// </summary>
+    public enum Type
+    {
+        CurrentForce = 0,
+        SpeedCurrent = 1,
+        SpeedForce = 2
+    }
 }

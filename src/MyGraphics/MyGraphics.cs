@@ -7,28 +7,6 @@ using MyMath;
 
 namespace MyGraphics
 {
-	public class BveColor
-	{
-		/// <summary>
-		/// Notch colors cycle by index, so notch 12 reuses red.
-		/// </summary>
-		public static Color[] Default =
-		{
-			Color.Red
-			,Color.Orange
-			,Color.Yellow
-			,Color.YellowGreen
-			,Color.Lime
-			,Color.Aqua
-			,Color.DodgerBlue
-			,Color.Blue
-			,Color.Indigo
-			,Color.BlueViolet
-			,Color.Magenta
-			,Color.Crimson
-		};
-	}
-
 	class MyHandle
 	{
 		double ratio;
@@ -148,7 +126,12 @@ namespace MyGraphics
 			this.displayHeight = bitmap.Height;
 			this.minX = 0;
 			this.minY = 0;
-			// maxX and maxY are still 0 here, so scale is 0 until MaxX and MaxY are set.
+			// Starting scale, so that the first Draw() ends: X from 0 to 160 with a line every
+			// 10, Y from 0 to 1000 with a line every 100.
+			this.maxX = 160;
+			this.maxY = 1000;
+			this.intervalX = 10;
+			this.intervalY = 100;
 			this.xValuePerPixel = (maxX-minX)/(double)displayWidth;
 			this.yValuePerPixel = (maxY-minY)/(double)displayHeight;
 			this.drawPoint = false;
@@ -158,6 +141,11 @@ namespace MyGraphics
 			brush = new List<TupleBrush>();
 			point = new List<PointF[]>();
 			curve = new List<PointF[]>();
+			CurveSetPointsX = new List<List<double>>();
+			CurveSetPointsY = new List<List<double>>();
+			CurvePens = new List<Pen>();
+			CursorPointsX = new List<double>();
+			CursorPointsY = new List<double>();
 			RefleshImage = delegate { };
 		}
 
@@ -218,6 +206,37 @@ namespace MyGraphics
 			get{ return yValuePerPixel; }
 			set{ yValuePerPixel = value; }
 		}
+
+		/// <summary>
+		/// x方向の1値あたりのピクセル数
+		/// </summary>
+		public double RateX{
+			get{ return 1 / xValuePerPixel; }
+		}
+
+		/// <summary>
+		/// y方向の1値あたりのピクセル数
+		/// </summary>
+		public double RateY{
+			get{ return 1 / yValuePerPixel; }
+		}
+
+		/// <summary>
+		/// NewDrawで描く曲線群(値の座標)。最後の曲線が選択中のノッチで、最後に描かれる。
+		/// </summary>
+		public List<List<double>> CurveSetPointsX { get; set; }
+		public List<List<double>> CurveSetPointsY { get; set; }
+
+		/// <summary>
+		/// 曲線群の各曲線を描くペン
+		/// </summary>
+		public List<Pen> CurvePens { get; set; }
+
+		/// <summary>
+		/// NewDrawで点として描く、選択中のノッチの測定点(値の座標)
+		/// </summary>
+		public List<double> CursorPointsX { get; set; }
+		public List<double> CursorPointsY { get; set; }
 
 		public bool DrawZero{
 			get{ return drawZero; }
@@ -308,6 +327,25 @@ namespace MyGraphics
 			brush.Clear ();
 			point.Clear ();
 			drawPoint = false;
+			// New lists, since the old ones may be the caller's own point sets.
+			CursorPointsX = new List<double>();
+			CursorPointsY = new List<double>();
+		}
+
+		/// <summary>
+		/// 曲線群と点群をグラフに描き直す。
+		/// </summary>
+		public void NewDraw()
+		{
+			ClearCurve ();
+			for (var i = 0; i < CurveSetPointsX.Count; i++)
+			{
+				AddCurve (CurvePens [i].Color, CurveSetPointsX [i].ToArray (), CurveSetPointsY [i].ToArray ());
+			}
+			brush.Clear ();
+			point.Clear ();
+			AddPoints (Pens.White, CursorPointsX.ToArray (), CursorPointsY.ToArray ());
+			Draw ();
 		}
 
 
