@@ -193,9 +193,8 @@ namespace BveTool
 			var tempList = new List<SingleCurveData>();
 			tempList.Add (new SingleCurveData (sCurveParam, x.ToList (), y.ToList (), convert));
 			data [curveSetType.Index].Add(tempList);
-			// Assumes curves are only ever appended, so the next index equals the previous count;
-			// going through the property also updates current.
-			NotchIndex = notchIndex + 1;
+			// The curve just added is the last one; going through the property also updates current.
+			NotchIndex = data [curveSetType.Index].Count - 1;
 			// Captures the function as it is now; a later Param change does not update this entry.
 			func [curveSetType.Index].Add (data [curveSetType.Index] [notchIndex] [0].Func);
 			return true;
@@ -365,9 +364,10 @@ namespace BveTool
 		/// <param name="ct">曲線近似のタイプ。</param>
 		public void SetApproxType(CurveType ct)
 		{
-			// Changes the fit kind only; the function is not refitted until RefleshFunc or Param
-			// assignment.
-			data [curveSetType.Index] [notchIndex] [0].Param.Approx = ct;
+			// Param's setter refits with the new kind and keeps the unit conversion.
+			var param = data [curveSetType.Index] [notchIndex] [0].Param.Clone ();
+			param.Approx = ct;
+			data [curveSetType.Index] [notchIndex] [0].Param = param;
 		}
 
 		/// <summary>
