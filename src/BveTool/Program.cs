@@ -1,0 +1,19 @@
+using System;
+using System.Windows.Forms;
+
+namespace BveTool
+{
+    static class Program
+    {
+        /// <summary>
+        /// アプリケーションのエントリポイント
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new MainForm());
+        }
+    }
+}
