@@ -165,7 +165,10 @@ namespace MyMath
             }
 
             //定数回帰
-            constant = MathNet.Numerics.Fit.PolynomialFunc(x, y, 0);
+            if (x.Length > 0)
+            {
+                constant = MathNet.Numerics.Fit.PolynomialFunc(x, y, 0);
+            }
             //一次回帰
             if (x.Length > 1)
             {

@@ -105,6 +105,18 @@ namespace BveTool.Tests
         }
 
         [Fact]
+        public void FileWithoutPointsAddsAZeroNotch()
+        {
+            var maker = Maker(State.Power, Passenger.Empty, Type.SpeedCurrent, folder.Write("empty.csv", "#,speed,current"));
+
+            Assert.Equal("empty", maker.CurrentData.Param.Label);
+            Assert.True(maker.CreateOutputPath());
+            var lines = Export(maker);
+            Assert.Equal(3 + 161, lines.Length);
+            Assert.All(lines.Skip(3), line => Assert.EndsWith(",0,", line));
+        }
+
+        [Fact]
         public void RemoveThenAddSelectsTheNewCurve()
         {
             var maker = Maker(State.Brake, Passenger.Empty, Type.SpeedCurrent, low, high, low);
