@@ -194,7 +194,6 @@ namespace BveTool
         void RemoveNotch()
         {
             maker.RemoveNotchCurve(maker.NotchIndex);
-            maker.NotchIndex = Math.Min(maker.NotchIndex, maker.Data[curveSetType.Index].Count - 1);
             ShowNotches();
         }
 

@@ -91,12 +91,12 @@ namespace BveTool
         /// <param name="x">[Out] xの配列</param>
         /// <param name="y">[Out] yの配列</param>
         /// <returns></returns>
-        public bool GetArray(double[] x, double[] y)
+        public bool GetArray(out double[] x, out double[] y)
         {
-            // The arrays are passed by value, so assigning them below is not seen by the caller;
-            // only the return value reaches it.
             if (this.buffer == null)
             {
+                x = null;
+                y = null;
                 return false;
             }
 

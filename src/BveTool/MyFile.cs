@@ -169,6 +169,7 @@ namespace BveTool
 			{
 				MessageBox.Show (filepath + "へのアクセス許可がありません。", "警告"
 				                 , MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return false;
 			}
 			finally
 			{

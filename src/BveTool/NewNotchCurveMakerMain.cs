@@ -770,7 +770,7 @@ namespace BveTool
                 catch{}
                 using(StreamWriter file=new StreamWriter(path,false,use)) file.Write(stb.ToString());
             }
-            catch { }
+            catch { MessageBox.Show(path+"に書き込めませんでした。","警告",MessageBoxButtons.OK,MessageBoxIcon.Exclamation); }
         }
 
         public void Export(string path,BackgroundWorker bw)
@@ -800,9 +800,11 @@ namespace BveTool
                     stb.Append((j==notchData.Count-1)?"\r\n":","); //ノッチ数分カンマを入れたら改行
                 }
             }
-            //本体を作成
-            for(double speed=outputSpeedMin;speed<=outputSpeedMax;speed+=outputSpeedInterval)
+            //本体を作成 (速度は間隔を足し続けず、行番号から求めて誤差をためない)
+            int speedCount=(int)Math.Floor((outputSpeedMax-outputSpeedMin)/outputSpeedInterval+1e-9);
+            for(int n=0;n<=speedCount;n++)
             {
+                double speed=outputSpeedMin+n*outputSpeedInterval;
                 stb.Append(speed);
                 stb.Append(",");
                 for(int i=0;i<curveFunc.Count;i++)
@@ -829,7 +831,7 @@ namespace BveTool
                 catch{}
                 using(StreamWriter file=new StreamWriter(path,false,use)) file.Write(stb.ToString());
             }
-            catch {}
+            catch { MessageBox.Show(path+"に書き込めませんでした。","警告",MessageBoxButtons.OK,MessageBoxIcon.Exclamation); }
         }
 
         /// <summary>
@@ -841,6 +843,7 @@ namespace BveTool
             //空の場合は透明な曲線を返す
             if(dg.CurveSetPointsX.Count>0 && dg.CurveSetPointsY.Count>0 && dg.CurvePens.Count>0)
             {
+                dg.CurvePens[dg.CurvePens.Count-1].Dispose();
                 //曲線番に該当する部分が見つかった場合
                 if(index>-1 && index<dg.CurveSetPointsX.Count && index<dg.CurveSetPointsY.Count && index<dg.CurvePens.Count)
                 {

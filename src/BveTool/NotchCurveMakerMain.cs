@@ -215,8 +215,11 @@ namespace BveTool
 		{
 			try
 			{
-				// Out-of-range indexes are ignored; notchIndex and the func list are not adjusted.
+				// Out-of-range indexes are ignored. The selection stays at its place, or moves to the
+				// last curve when it was past the end (-1 when none is left).
 				data [curveSetType.Index].RemoveAt (index);
+				func [curveSetType.Index].RemoveAt (index);
+				NotchIndex = Math.Min (notchIndex, data [curveSetType.Index].Count - 1);
 			} catch
 			{
 			}
@@ -300,8 +303,7 @@ namespace BveTool
 				}
 				contents.Append ("\r\n");
 			}
-			// ASCII encoding turns non-ASCII characters in labels into question marks.
-			using (var writer = new StreamWriter (path, false, System.Text.Encoding.ASCII))
+			using (var writer = new StreamWriter (path, false, System.Text.Encoding.UTF8))
 			{
 				writer.Write (contents.ToString ());  // CSV書き出し 
 			}
@@ -364,10 +366,7 @@ namespace BveTool
 		/// <param name="ct">曲線近似のタイプ。</param>
 		public void SetApproxType(CurveType ct)
 		{
-			// Param's setter refits with the new kind and keeps the unit conversion.
-			var param = data [curveSetType.Index] [notchIndex] [0].Param.Clone ();
-			param.Approx = ct;
-			data [curveSetType.Index] [notchIndex] [0].Param = param;
+			data [curveSetType.Index] [notchIndex] [0].ChangeApproxType (ct);
 		}
 
 		/// <summary>

@@ -27,8 +27,8 @@ namespace BveTool
         static ForceUnit forceUnitSetting;
 
         /// <summary>
-        /// Resets to newtons with four motors. MaxForce and ForceUnitLabel are set only by the
-        /// ForceUnitSetting setter.
+        /// Resets to newtons with four motors; the ForceUnitSetting setter sets the conversion,
+        /// ForceUnitLabel and MaxForce.
         /// </summary>
         public static void SetForceUnit()
         {
@@ -37,7 +37,7 @@ namespace BveTool
             MotorCount=4;
             CurrentUnitLabel="A";
             SpeedUnitLabel="km/h";
-            forceUnitSetting=ForceUnit.Newton;
+            ForceUnitSetting=ForceUnit.Newton;
         }
 
         public static ForceUnit ForceUnitSetting
@@ -72,24 +72,22 @@ namespace BveTool
                     MaxForce=160/MotorCount;
                     return;
                 case ForceUnit.KilogramForce:
-                    // The kgf and tonf cases multiply by an extra 1000 compared with the table
-                    // import: 1 kgf gives 9806.65 here.
-                    UnitConvert=(x)=>x*9.80665*1000;
+                    UnitConvert=(x)=>x*9.80665;
                     ForceUnitLabel="kgf";
                     MaxForce=16000;
                     return;
                 case ForceUnit.KilogramForcePerMotor:
-                    UnitConvert=(x)=>x*9.80665*1000*MotorCount;
+                    UnitConvert=(x)=>x*9.80665*MotorCount;
                     ForceUnitLabel="kgf/MM";
                     MaxForce=16000/MotorCount;
                     return;
                 case ForceUnit.TonForce:
-                    UnitConvert=(x)=>x*9.80665*1000*1000;
+                    UnitConvert=(x)=>x*9.80665*1000;
                     ForceUnitLabel="tonf";
                     MaxForce=16;
                     return;
                 case ForceUnit.TonForcePerMotor:
-                    UnitConvert=(x)=>x*9.80665*1000*1000*MotorCount;
+                    UnitConvert=(x)=>x*9.80665*1000*MotorCount;
                     ForceUnitLabel="tonf/MM";
                     MaxForce=16/MotorCount;
                     return;

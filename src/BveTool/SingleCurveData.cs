@@ -89,9 +89,10 @@ namespace BveTool
 		/// <param name="y">y入力。</param>
 		public SingleCurveData(SingleCurveParam param, List<double> x, List<double> y)
 		{
-			// unitConvert is not set here, so it must be non-null before Param is assigned.
+			// Without a conversion the fitted values are used as they are.
 			this.x = x;
 			this.y = y;
+			unitConvert = z => z;
 			Param = param;
 		}
 
@@ -102,9 +103,9 @@ namespace BveTool
 		public void ChangeApproxType(CurveType ct)
 		{
 			param.Approx = ct;
-			// Unlike RefleshFunc, a failure here throws, and the result is not passed through the
-			// unit conversion.
-			func = MyMath.FuncManager.Create (x.ToArray (), y.ToArray (), param.Approx);
+			// Unlike RefleshFunc, a failure here throws; Param's setter refits and keeps the unit
+			// conversion.
+			Param = param;
 		}
 
 		/// <summary>
@@ -115,7 +116,7 @@ namespace BveTool
 			try {
 				// Any fitting failure leaves a curve that is zero everywhere, so drawing and
 				// export keep working.
-				func = MyMath.FuncManager.Create (x.ToArray (), y.ToArray (), param.Approx);
+				func = MyMath.FuncManager.Compose (MyMath.FuncManager.Create (x.ToArray (), y.ToArray (), param.Approx), unitConvert);
 			} catch {
 				// The lambda parameter shadows the field name x; it does not refer to the data
 				// list.
@@ -136,7 +137,7 @@ namespace BveTool
 				// arrays is not attempted.
 				if (x.Count != 0 && y.Count != 0)
 				{
-					func = MyMath.FuncManager.Create(x.ToArray(), y.ToArray(), param.Approx);
+					func = MyMath.FuncManager.Compose(MyMath.FuncManager.Create(x.ToArray(), y.ToArray(), param.Approx), unitConvert);
 				}
 				else 
 				{

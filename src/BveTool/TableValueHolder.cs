@@ -36,21 +36,21 @@ namespace BveTool
         /// <returns>初期化にしたならばtrue</returns>
         public bool RefleshBuffer(List<List<string>> stringList) 
         {
-            // Null input clears buffer but leaves maxIndex as it was, and the indexer also checks
-            // buffer.Count, so a null buffer makes the indexer throw.
+            // Null input clears buffer, and maxIndex 0 makes the indexer return the default row.
             if (stringList == null) 
             {
                 buffer = null;
                 maxRow = 0;
                 maxColumn = 0;
+                maxIndex = 0;
 
                 return false;
             }
 
             buffer = new List<List<TableValue>>();
 
-            // maxColumn is never reset on refresh, so a narrower table keeps the earlier, wider
-            // column count.
+            // The column count is that of the widest row of this table.
+            maxColumn = 0;
             foreach (var row in stringList) 
             {
                 if (maxColumn < row.Count) maxColumn = row.Count;
@@ -66,9 +66,9 @@ namespace BveTool
                 {
                     double speed, value;
 
-                    // Rows whose first cell is "#", or whose speed or value does not parse, are
-                    // skipped. A row shorter than maxColumn makes line[i + 1] throw.
-                    if (line[0] != "#" && double.TryParse(line[0], out speed)
+                    // Rows whose first cell is "#", that have no cell for this series, or whose speed
+                    // or value does not parse, are skipped.
+                    if (i + 1 < line.Count && line[0] != "#" && double.TryParse(line[0], out speed)
                         && double.TryParse(line[i + 1], out value)) 
                     {
                         tmpBuffer.Add(new TableValue(speed, value));

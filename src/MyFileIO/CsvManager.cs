@@ -40,7 +40,6 @@ namespace MyFileIO
         /// <param name="filepath">csvファイルへのパス</param>
         public CsvManager(string filepath)
         {
-            // The "UTF-8" argument has no effect; loadCsv always reads as Shift_JIS.
             loadCsv(filepath, "UTF-8");
         }
 
@@ -85,8 +84,8 @@ namespace MyFileIO
                     return;
                 }
 
-                //filepathとSjisを渡しTextFieldParserを作る
-                using (var fs = new TextFieldParser(filepath, Encoding.GetEncoding("Shift_JIS")))
+                //filepathと文字コードを渡しTextFieldParserを作る
+                using (var fs = new TextFieldParser(filepath, Encoding.GetEncoding(encoding)))
                 {
                     fs.TextFieldType = FieldType.Delimited;
                     fs.SetDelimiters(",");

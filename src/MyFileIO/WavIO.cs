@@ -14,14 +14,16 @@ namespace MyFileIO
         private string fileName;
         private MemoryStream listenStream;
         private SoundPlayer player;
+        private List<short> rBuffer;
+        private List<short> lBuffer;
 
         public void Load(string file)
         {
             fileName = file;
 
             Header = new WavHeader();
-            List<short> rBuffer = new List<short>();
-            List<short> lBuffer = new List<short>();
+            rBuffer = new List<short>();
+            lBuffer = new List<short>();
             List<Int16>[] outputBuffer = new List<short>[2];
             outputBuffer[0] = new List<short>();
             outputBuffer[1] = new List<short>();
@@ -40,8 +42,8 @@ namespace MyFileIO
             {
                 try 
                 {
-                    // Assumes the canonical layout, with fmt directly after RIFF and data directly
-                    // after a 16-byte fmt; a file with extra chunks reads the wrong fields.
+                    // Assumes fmt directly after RIFF; the rest of a longer fmt and any chunk before
+                    // data are skipped.
                     Header.riffID = br.ReadBytes(4);	// 4
                     Header.size = br.ReadUInt32();	// 8
                     Header.wavID = br.ReadBytes(4);	// 12
@@ -55,9 +57,17 @@ namespace MyFileIO
 
                     Header.blockSize = br.ReadUInt16();	// 34
                     Header.bit = br.ReadUInt16();		// 36
+                    br.ReadBytes((int)Header.fmtSize - 16);
 
                     Header.dataID = br.ReadBytes(4);	// 40
                     Header.dataSize = br.ReadUInt32();	// 44
+                    while (System.Text.Encoding.ASCII.GetString(Header.dataID) != "data")
+                    {
+                        // チャンクは偶数バイトに揃えられている
+                        br.ReadBytes((int)(Header.dataSize + Header.dataSize % 2));
+                        Header.dataID = br.ReadBytes(4);
+                        Header.dataSize = br.ReadUInt32();
+                    }
 
                     // Anything other than 16-bit stereo is rejected before any samples are read.
                     if (Header.bit != 16 || Header.channels != 2) 

@@ -385,6 +385,7 @@ namespace MyGraphics
 			}
 
 			//軸の表示
+			pen.Dispose();
 			pen = new Pen(Color.FromArgb(128, 128, 128));
 			if(drawZero == true)
 			{
@@ -404,26 +405,24 @@ namespace MyGraphics
 				for (var i = 0; i < curve.Count; i++)
 				{
 					// color and curve are appended in pairs, so index i matches across both lists.
+					pen.Dispose ();
 					pen = new Pen (color [i].c);
 					// DrawLines needs at least two points; a shorter curve throws.
 					gHandle.DrawLines (pen, curve [i]);
 				}
 			}
+			pen.Dispose ();
 
 			//点の表示
 			if(drawPoint == true)
 			{
-				foreach (var t in point)
+				for (var i = 0; i < point.Count; i++)
 				{
-					// Every brush is applied to every point set, so with several sets the last
-					// brush paints over the others.
-					foreach (var d in brush)
+					// brush and point are appended in pairs, so each set is painted with its own brush.
+					foreach (var p in point [i])
 					{
-						foreach (var p in t)
-						{
-							// Each point is a 5 pixel dot centred on its position.
-							gHandle.FillEllipse (d.b, p.X - 2.5f, p.Y - 2.5f, 5, 5);
-						}
+						// Each point is a 5 pixel dot centred on its position.
+						gHandle.FillEllipse (brush [i].b, p.X - 2.5f, p.Y - 2.5f, 5, 5);
 					}
 				}
 			}

@@ -11,8 +11,8 @@ namespace MyMath
 		{
 			if (h < 0)
 			{
-				// Negative hue is mirrored, e.g. -0.25 becomes 0.25, not 0.75.
-				h = -h % 1;
+				// Negative hue wraps around the circle, e.g. -0.25 becomes 0.75.
+				h = h % 1 + 1;
 			}
 
 			if (h > 1)
@@ -76,9 +76,8 @@ namespace MyMath
 					b *= 1 - s * f;
 					break;
 			}
-			// Subtracting 0.5 before truncation maps 1.0 to 254, and 0 to 0 since truncation goes
-			// toward zero.
-			return Color.FromArgb ((int)(r * 255 - 0.5), (int)(g * 255 - 0.5), (int)(b * 255 - 0.5));
+			// Rounded to the nearest channel value, e.g. 1.0 gives 255.
+			return Color.FromArgb ((int)(r * 255 + 0.5), (int)(g * 255 + 0.5), (int)(b * 255 + 0.5));
 		}
 			
 	}
@@ -148,9 +147,11 @@ namespace MyMath
                 x = new double[1];
                 y = new double[1];
                 yInv = new double[1];
+                // The fitting below then starts from the single point (0, 0).
+                xInput = x;
+                yInput = y;
             }
 
-            // A null input still throws here, since the fallback arrays above are overwritten.
             num = Math.Min(xInput.Length, yInput.Length);
 
             x = new double[num];

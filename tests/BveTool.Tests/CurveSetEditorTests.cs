@@ -120,8 +120,11 @@ namespace BveTool.Tests
         public void RemoveThenAddSelectsTheNewCurve()
         {
             var maker = Maker(State.Brake, Passenger.Empty, Type.SpeedCurrent, low, high, low);
-            maker.NotchIndex = 0;
+            // 末尾の選択中の曲線を消すと、一つ前の曲線が選ばれる
             maker.RemoveNotchCurve(maker.NotchIndex);
+            Assert.Equal(1, maker.NotchIndex);
+            Assert.Equal("high", maker.CurrentData.Param.Label);
+            maker.NotchIndex = 0;
             maker.CsvImport(folder.Write("third.csv", "0,1", "100,2"));
 
             Assert.Equal(2, maker.NotchIndex);

@@ -33,6 +33,8 @@ namespace BveTool.Tests
             Assert.Equal(y[0] + y[1] + y[2] + y[3] + y[4], 5 * FuncManager.Create(x, y, CurveType.Constant)(7), 9);
             // スプラインは5点未満では作られず、0を返す
             Assert.Equal(0, FuncManager.Create(new double[] { 0, 1 }, new double[] { 2, 3 }, CurveType.SplineInterpolation)(0.5));
+            // 点がなければ点(0, 0)から作られる
+            Assert.Equal(0, FuncManager.Create(null, null, CurveType.Constant)(7));
         }
     }
 }

@@ -67,6 +67,22 @@ namespace BveTool.Tests
         }
 
         [Fact]
+        public void TableIsReadInTheEncodingItNames()
+        {
+            using (var folder = new TempFolder())
+            {
+                folder.Write("flat.csv", "0,40", "100,40");
+                var path = folder.Write("params.csv",
+                    "Notch Data Maker Parameter Table 1.00:UTF-8",
+                    "notchindex,0",
+                    "notchlabel,弱め",
+                    "curvedatafilename,flat.csv");
+                Assert.True(maker.CsvParamsImport(path));
+                Assert.Equal(new[] { "0 - 弱め" }, maker.NotchIndexLabel);
+            }
+        }
+
+        [Fact]
         public void TableWithoutValidNotchIndexIsRefused()
         {
             using (var folder = new TempFolder())
