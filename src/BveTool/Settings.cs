@@ -33,7 +33,6 @@ namespace BveTool
         public static void SetForceUnit()
         {
             //N
-            UnitConvert=(x)=>x;
             MotorCount=4;
             CurrentUnitLabel="A";
             SpeedUnitLabel="km/h";
