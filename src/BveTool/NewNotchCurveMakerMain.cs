@@ -142,8 +142,8 @@ namespace BveTool
             //再描画イベントを追加
             dg.RefleshImage+=refleshImage;
             //初期スケールを調整
-            dg.MaxY=(double)1000;
-            dg.IntervalY=(double)100;
+            dg.MaxY=1000;
+            dg.IntervalY=100;
             //グラフ全体を描画
             dg.NewDraw();
         }
@@ -173,8 +173,8 @@ namespace BveTool
                 //データを読み込む
                 for(j=0;j<gd.Buffer.Count;j++)
                 {
-                    scd.X.Add((double)gd.Buffer[j].X);
-                    scd.Y.Add((double)gd.Buffer[j].Y);
+                    scd.X.Add(gd.Buffer[j].X);
+                    scd.Y.Add(gd.Buffer[j].Y);
                 }
                 return true;
             }
@@ -191,7 +191,7 @@ namespace BveTool
         {
             // Pixel to data coordinates with Y flipped, since pixel Y grows downward: with MaxY
             // 1000 and RateY 0.5, pixel y=100 reads as 800.
-            double posX=(double)x/dg.RateX,posY=dg.MaxY-y/dg.RateY;
+            double posX=x/dg.RateX,posY=dg.MaxY-y/dg.RateY;
             return posX.ToString("0.00")+", "+posY.ToString("0.00");
         }
 
@@ -611,7 +611,7 @@ namespace BveTool
 
                 //色はBveColor定数内
                 colors.Add(new Pen(Utility.ConvertColorBrightness(BveColor.Default[i%8],0.5)));
-                bw.ReportProgress((int)(i*100/curveFunc.Count));
+                bw.ReportProgress(i*100/curveFunc.Count);
             }
 
             //選択された曲線を描画するためのダミー

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 using System.IO;
 using MyGraphics;
@@ -170,7 +169,7 @@ namespace BveTool
 			var sCurveParam = new SingleCurveParam ();
 			// Current-force data gets a quadratic fit; brake data is interpolated piecewise
 			// linearly; everything else uses the reciprocal quadratic fit.
-			if ((int)curveSetType.Type == (int)Type.CurrentForce)
+			if (curveSetType.Type == Type.CurrentForce)
 			{
 				sCurveParam.Approx = BveTool.CurveType.QuadraticRegression;
 			} else if (curveSetType.State == State.Brake)
@@ -184,14 +183,14 @@ namespace BveTool
 
 			Func<double,double> convert = value => value;
 
-			if ((int)curveSetType.Type == (int)Type.CurrentForce)
+			if (curveSetType.Type == Type.CurrentForce)
 			{
 				// Current-force values are scaled by 1000 on output, e.g. 45 becomes 45000.
 				convert = value => value * 1000;
 			}
 
 			var tempList = new List<SingleCurveData>();
-			tempList.Add (new SingleCurveData (sCurveParam, x.ToList (), y.ToList (), convert));
+			tempList.Add (new SingleCurveData (sCurveParam, x, y, convert));
 			data [curveSetType.Index].Add(tempList);
 			// The curve just added is the last one; going through the property also updates current.
 			NotchIndex = data [curveSetType.Index].Count - 1;

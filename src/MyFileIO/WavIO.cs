@@ -79,7 +79,7 @@ namespace MyFileIO
 
                     // One frame per blockSize bytes. Example: a dataSize of 8000 with blockSize 4
                     // reads 2000 frames. A blockSize of 0 throws DivideByZeroException.
-                    for (int i = 0; i < (Int64)(Header.dataSize / Header.blockSize); i++) 
+                    for (int i = 0; i < Header.dataSize / Header.blockSize; i++) 
                     {
                         // Stereo samples are interleaved left then right, which is why two reads
                         // make one frame.

@@ -46,9 +46,9 @@ namespace MyGraphics
             }
 
             //倍率で計算、四捨五入
-            Int32 red = (Int32)((((double)color.R) * rate) + 0.5);
-            Int32 green = (Int32)((((double)color.G) * rate) + 0.5);
-            Int32 blue = (Int32)((((double)color.B) * rate) + 0.5);
+            Int32 red = (Int32)((color.R * rate) + 0.5);
+            Int32 green = (Int32)((color.G * rate) + 0.5);
+            Int32 blue = (Int32)((color.B * rate) + 0.5);
 
             //255を上限に
             if (red > 255) red = 255;

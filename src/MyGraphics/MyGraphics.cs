@@ -132,8 +132,8 @@ namespace MyGraphics
 			this.maxY = 1000;
 			this.intervalX = 10;
 			this.intervalY = 100;
-			this.xValuePerPixel = (maxX-minX)/(double)displayWidth;
-			this.yValuePerPixel = (maxY-minY)/(double)displayHeight;
+			this.xValuePerPixel = (maxX-minX)/displayWidth;
+			this.yValuePerPixel = (maxY-minY)/displayHeight;
 			this.drawPoint = false;
 			this.drawCurve = false;
 			this.drawZero = true;
@@ -156,7 +156,7 @@ namespace MyGraphics
 			get{ return maxX; }
 			// Scale must follow any range change, or curve sampling in GraphManager would use a
 			// stale step.
-			set{ maxX = value; XValuePerPixel = (double)(maxX-minX)/(double)displayWidth;}
+			set{ maxX = value; XValuePerPixel = (maxX-minX)/displayWidth;}
 		}
 
 		/// <summary>
@@ -164,7 +164,7 @@ namespace MyGraphics
 		/// </summary>
 		public double MaxY{
 			get{ return maxY; }
-			set{ maxY = value; YValuePerPixcel = (double)(maxY-minY)/(double)displayHeight; }
+			set{ maxY = value; YValuePerPixcel = (maxY-minY)/displayHeight; }
 		}
 
 		/// <summary>
@@ -188,13 +188,13 @@ namespace MyGraphics
 		public double MinX
 		{
 			get{ return minX; }
-			set{ minX = value; XValuePerPixel = (double)(maxX-minX)/(double)displayWidth; }
+			set{ minX = value; XValuePerPixel = (maxX-minX)/displayWidth; }
 		}
 
 		public double MinY
 		{
 			get{ return minY; }
-			set{ minY = value; YValuePerPixcel = (double)(maxY-minY)/(double)displayHeight; }
+			set{ minY = value; YValuePerPixcel = (maxY-minY)/displayHeight; }
 		}
 
 		public double XValuePerPixel{

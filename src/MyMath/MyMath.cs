@@ -111,7 +111,7 @@ namespace MyMath
 				{
 					// Taps falling outside the sample array are skipped, which acts like zero
 					// padding.
-					result += (double)s[(int)x-a+1+i]*LanczosKernel(p-(-a+1+i), a);
+					result += s[(int)x-a+1+i]*LanczosKernel(p-(-a+1+i), a);
 				}
 				catch
 				{
