@@ -358,8 +358,7 @@ namespace BveTool
                         {
                             // cu is declared inside the loop body, so each closure captures its
                             // own value.
-                            Func<double,double> cc=(x)=>cu*x;
-                            unitConversion=cc;
+                            unitConversion=(x)=>cu*x;
                             statusLabel="x"+cu.ToString();
                         }
                     }
@@ -610,7 +609,7 @@ namespace BveTool
                 pointsSetY.Add(pointY);
 
                 //色はBveColor定数内
-                colors.Add(new Pen(Utility.ConvertColorBrightness(BveColor.Default[i%8],0.5)));
+                colors.Add(new Pen(Utility.ConvertColorBrightness(BveColor.Default[i%BveColor.Default.Length],0.5)));
                 bw.ReportProgress(i*100/curveFunc.Count);
             }
 
@@ -663,8 +662,7 @@ namespace BveTool
                 List<double> addition=new List<double>();
                 foreach(double point in list)
                 {
-                    double result=point;
-                    addition.Add(result*rate);
+                    addition.Add(point*rate);
                 }
                 accelerationCurvePointsSetY.Add(addition);
             }
@@ -680,8 +678,7 @@ namespace BveTool
                 List<double> addition=new List<double>();
                 foreach(double point in list)
                 {
-                    double result=point;
-                    addition.Add(result*rate);
+                    addition.Add(point*rate);
                 }
                 accelerationCursorPointsSetY.Add(addition);
             }
@@ -849,7 +846,7 @@ namespace BveTool
                 {
                     dg.CurveSetPointsX[dg.CurveSetPointsX.Count-1]=dg.CurveSetPointsX[index];
                     dg.CurveSetPointsY[dg.CurveSetPointsY.Count-1]=dg.CurveSetPointsY[index];
-                    dg.CurvePens[dg.CurvePens.Count-1]=new Pen(BveColor.Default[index%8]);
+                    dg.CurvePens[dg.CurvePens.Count-1]=new Pen(BveColor.Default[index%BveColor.Default.Length]);
                 }
                 //見つからない場合
                 else

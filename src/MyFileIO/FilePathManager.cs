@@ -47,8 +47,7 @@ namespace MyFileIO
         public static string[] FileListDragDrop(DragEventArgs e)
         {
             // Returns null when the drop holds no file list.
-            string[] s = (string[])e.Data.GetData(DataFormats.FileDrop);
-            return s;
+            return (string[])e.Data.GetData(DataFormats.FileDrop);
         }
 
         /// <summary>

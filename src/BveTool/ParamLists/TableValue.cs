@@ -32,10 +32,7 @@ namespace BveTool.ParamLists
         /// </summary>
         public int CompareTo(object obj) 
         {
-            var a = this;
-            var b = (TableValue)obj;
-
-            return a.Speed.CompareTo(b.Speed);
+            return Speed.CompareTo(((TableValue)obj).Speed);
         }
     }
 }
